@@ -83,11 +83,11 @@ namespace DorsaVia
                     if (translations[a].ID.Equals(toID))
                     {
                         if (sentenceindex >= 0 && sentenceindex < translations[a].Count)
-                            return translations[a].Get(sentenceindex).Replace("<WEBSITE>", GetWebsite());
+                            return translations[a].Get(sentenceindex).Replace("<WEBSITE>", GetWebsite(toID));
                     }
                 }
 
-            return textToTranslate.Replace("<WEBSITE>", GetWebsite());
+            return textToTranslate.Replace("<WEBSITE>", GetWebsite(toID));
         }
 
         public string GetWebsite()
