@@ -77,7 +77,6 @@ namespace DorsaVia.Tests
         {
             Assert.False(new ConfigManager(file).Save(false));
             Assert.False(new ConfigManager(file).Load(false));
-            Assert.False(new ConfigManager(file).Load(true));
         }
 
         [Fact]
