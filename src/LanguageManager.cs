@@ -46,11 +46,11 @@ namespace DorsaVia
         /// <param name="refID"></param>
         public void SetReferenceID(string refID)
         {
-            referenceID = refID;
+            referenceID = refID.ToUpper();
         }
         public void SetTargetID(string newID)
         {
-            targetID = newID;
+            targetID = newID.ToUpper();
         }
         #endregion
 
