@@ -39,7 +39,8 @@ namespace DorsaVia
                 {
                     byte[] E;
                     string retx = "";
-                    E = (byte[])Microsoft.Win32.Registry.CurrentUser.OpenSubKey("ControlPanel\\Owner").GetValue("Owner");
+                    using (RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("ControlPanel\\Owner"))
+                        E = (byte[])key.GetValue("Owner");
                     if (E != null)
                     {
                         bool loop = true;
@@ -122,12 +123,13 @@ namespace DorsaVia
         {
             get
             {
-                string ret = "" + DateTime.Now.Year;
-                if (DateTime.Now.Month < 10) ret += "0" + DateTime.Now.Month; else ret += DateTime.Now.Month;
-                if (DateTime.Now.Day < 10) ret += "0" + DateTime.Now.Day; else ret += DateTime.Now.Day;
-                if (DateTime.Now.Hour < 10) ret += "0" + DateTime.Now.Hour; else ret += DateTime.Now.Hour;
-                if (DateTime.Now.Minute < 10) ret += "0" + DateTime.Now.Minute; else ret += DateTime.Now.Minute;
-                if (DateTime.Now.Second < 10) ret += "0" + DateTime.Now.Second; else ret += DateTime.Now.Second;
+                DateTime now = DateTime.Now;
+                string ret = "" + now.Year;
+                if (now.Month < 10) ret += "0" + now.Month; else ret += now.Month;
+                if (now.Day < 10) ret += "0" + now.Day; else ret += now.Day;
+                if (now.Hour < 10) ret += "0" + now.Hour; else ret += now.Hour;
+                if (now.Minute < 10) ret += "0" + now.Minute; else ret += now.Minute;
+                if (now.Second < 10) ret += "0" + now.Second; else ret += now.Second;
                 return ret;
             }
         }
