@@ -260,7 +260,7 @@ namespace DorsaVia
                     if (encrypted)
                     {
                         #region create cs
-                        fs = File.Open(Filename, FileMode.Open);
+                        fs = File.Open(Filename, FileMode.Open, FileAccess.Read);
                         System.Security.Cryptography.TripleDESCryptoServiceProvider DES = new System.Security.Cryptography.TripleDESCryptoServiceProvider();
                         DES.Key = Encoding.ASCII.GetBytes(sKey);
                         DES.IV = Encoding.ASCII.GetBytes(sIV);
@@ -305,6 +305,8 @@ namespace DorsaVia
                     }
                     catch (Exception)
                     {
+                        sr.Close();
+                        return false;
                     }
                     sr.Close();
                     return true;
@@ -315,7 +317,7 @@ namespace DorsaVia
                         sr.Close();
                     else if (cs != null)
                         cs.Close();
-                    else if (fs != null)
+                    if (fs != null)
                         fs.Close();
                 }
             }
