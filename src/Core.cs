@@ -25,8 +25,7 @@ namespace DorsaVia
         
         public static TrustMode GetCurrentTrust()
         {
-            uint bla = CeGetCurrentTrust();
-            return (TrustMode)((int)bla);
+            return (TrustMode)CeGetCurrentTrust();
         }
         #endregion
 
@@ -37,23 +36,23 @@ namespace DorsaVia
             {
                 try
                 {
-                    byte[] E;
-                    string retx = "";
+                    byte[] ownerData;
+                    string owner = "";
                     using (RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("ControlPanel\\Owner"))
-                        E = (byte[])key.GetValue("Owner");
-                    if (E != null)
+                        ownerData = (byte[])key.GetValue("Owner");
+                    if (ownerData != null)
                     {
                         bool loop = true;
-                        int enu = 0;
-                        bool lastz = false;
+                        int index = 0;
+                        bool lastZero = false;
                         while (loop)
                         {
-                            if (enu > 72)
+                            if (index > 72)
                             {
                                 loop = false;
                                 break;
                             }
-                            if (E[enu] == 0 && lastz == true)
+                            if (ownerData[index] == 0 && lastZero == true)
                             {
                                 loop = false;
                                 //no more letters!
@@ -61,17 +60,17 @@ namespace DorsaVia
                             }
                             else
                             {
-                                if (E[enu] == 0)
-                                    lastz = true;
+                                if (ownerData[index] == 0)
+                                    lastZero = true;
                                 else
                                 {
-                                    lastz = false;
-                                    retx += (char)(E[enu]);
+                                    lastZero = false;
+                                    owner += (char)(ownerData[index]);
                                 }
                             }
-                            enu++;
+                            index++;
                         }
-                        return retx.Trim();
+                        return owner.Trim();
                     }
                     return "";
                 }
