@@ -106,7 +106,7 @@ namespace DorsaVia
                     // Enumerate IP addresses
                     string stringip = iphostentry.AddressList[0].ToString();
 
-                    if (stringip.CompareTo(IPAddress.Parse("127.0.0.1").ToString()) != 0)
+                    if (stringip.CompareTo(IPAddress.Loopback.ToString()) != 0)
                         retbool = true;
                 }
                 catch (Exception)
@@ -138,11 +138,7 @@ namespace DorsaVia
         /// <returns></returns>
         public static string GetFloatPointCharacter()
         {
-            NumberFormatInfo nfi = CultureInfo.CurrentCulture.NumberFormat;
-            string decimalSep = nfi.NumberDecimalSeparator;
-            string groupSep = nfi.NumberGroupSeparator;
-            string negSign = nfi.NegativeSign;
-            return decimalSep;
+            return CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
         }
 
         /// <summary>
@@ -167,16 +163,14 @@ namespace DorsaVia
         {
             val = val.Replace(",", GetFloatPointCharacter());
             val = val.Replace(".", GetFloatPointCharacter());
-            double ret = -1;
             try
             {
-                ret = double.Parse(val);
+                return double.Parse(val);
             }
             catch (Exception)
             {
                 throw new FormatException();
             }
-            return ret;
         }
         #endregion
 
@@ -263,7 +257,6 @@ namespace DorsaVia
         }
         public static DateTime PrepareDateTimeFromLoad(string str)
         {
-            DateTime def = DateTime.Now;
             DateTime ret;
             try
             {
@@ -277,7 +270,7 @@ namespace DorsaVia
             }
             catch (Exception)
             {
-                ret = def;
+                ret = DateTime.Now;
             }
             return ret;
         }
