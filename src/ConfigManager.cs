@@ -202,7 +202,7 @@ namespace DorsaVia
                         System.Security.Cryptography.TripleDESCryptoServiceProvider DES = new System.Security.Cryptography.TripleDESCryptoServiceProvider();
                         DES.Key = Encoding.ASCII.GetBytes(sKey);
                         DES.IV = Encoding.ASCII.GetBytes(sIV);
-                        cs = new System.Security.Cryptography.CryptoStream(fs, new System.Security.Cryptography.TripleDESCryptoServiceProvider().CreateEncryptor(DES.Key, DES.IV),
+                        cs = new System.Security.Cryptography.CryptoStream(fs, DES.CreateEncryptor(DES.Key, DES.IV),
                                                                                                                                    System.Security.Cryptography.CryptoStreamMode.Write);
                         #endregion
                         #region write encryption ID
@@ -264,13 +264,13 @@ namespace DorsaVia
                         System.Security.Cryptography.TripleDESCryptoServiceProvider DES = new System.Security.Cryptography.TripleDESCryptoServiceProvider();
                         DES.Key = Encoding.ASCII.GetBytes(sKey);
                         DES.IV = Encoding.ASCII.GetBytes(sIV);
-                        cs = new System.Security.Cryptography.CryptoStream(fs, new System.Security.Cryptography.TripleDESCryptoServiceProvider().CreateDecryptor(DES.Key, DES.IV),
+                        cs = new System.Security.Cryptography.CryptoStream(fs, DES.CreateDecryptor(DES.Key, DES.IV),
                                                                                                                                     System.Security.Cryptography.CryptoStreamMode.Read);
                         #endregion
 
                         #region read 4 bytes from cs
-                        byte[] b = new byte[4];
-                        int readbytes = cs.Read(b, 0, 4);
+                        byte[] b = new byte[ID.Length];
+                        int readbytes = cs.Read(b, 0, ID.Length);
                         string sID = "";
                         for (int a = 0; a < readbytes; a++)
                             sID += (char)b[a];
@@ -398,7 +398,7 @@ namespace DorsaVia
         }
         public void SetValue(int value)
         {
-            this.value = Core.PrepareForSave((long)value);
+            this.value = Core.PrepareForSave(value);
         }
         public void SetValue(double value)
         {
