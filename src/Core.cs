@@ -122,14 +122,7 @@ namespace DorsaVia
         {
             get
             {
-                DateTime now = DateTime.Now;
-                string ret = "" + now.Year;
-                if (now.Month < 10) ret += "0" + now.Month; else ret += now.Month;
-                if (now.Day < 10) ret += "0" + now.Day; else ret += now.Day;
-                if (now.Hour < 10) ret += "0" + now.Hour; else ret += now.Hour;
-                if (now.Minute < 10) ret += "0" + now.Minute; else ret += now.Minute;
-                if (now.Second < 10) ret += "0" + now.Second; else ret += now.Second;
-                return ret;
+                return PrepareForSave(DateTime.Now);
             }
         }
         /// <summary>
